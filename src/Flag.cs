@@ -1,0 +1,9 @@
+namespace Athenaeum.Styles
+{
+	public enum Flag
+	{
+		Inherit,
+		On,
+		Off
+	}
+}

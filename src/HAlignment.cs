@@ -1,0 +1,10 @@
+namespace Athenaeum.Styles
+{
+	public enum HAlignment
+	{
+		Inherit,
+		Left,
+		Right,
+		Center
+	}
+}

@@ -1,0 +1,9 @@
+using Athenaeum.Styles;
+
+namespace Athenaeum
+{
+	public interface IStylesheetHolder
+	{
+		StylesheetCollection Stylesheets { get; }
+	}
+}

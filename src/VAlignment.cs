@@ -1,0 +1,10 @@
+namespace Athenaeum.Styles
+{
+	public enum VAlignment
+	{
+		Inherit,
+		Top,
+		Bottom,
+		Middle
+	}
+}

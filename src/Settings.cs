@@ -47,6 +47,7 @@ namespace Athenaeum
 
 			try
 			{
+				Directory.CreateDirectory(Path.GetDirectoryName(fileName));
 				stream = new FileStream(fileName, FileMode.Create, FileAccess.Write, FileShare.None);
 				serializer.Serialize(stream, settings);
 			}
@@ -92,7 +93,7 @@ namespace Athenaeum
 	public class WindowSettings
 	{
 		private Point m_location;
-		private Size m_size;
+		private Size m_size = new Size(694, 551);
 		private FormWindowState m_state;
 
 		public Point Location

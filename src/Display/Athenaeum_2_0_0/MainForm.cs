@@ -12,6 +12,7 @@ using FictionBook;
 using Athenaeum.Formatting;
 using Athenaeum.Styles;
 using ICSharpCode.SharpZipLib.Zip;
+using Pointer = Athenaeum.Formatting.Pointer;
 
 namespace Athenaeum
 {

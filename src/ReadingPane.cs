@@ -147,6 +147,11 @@ namespace Athenaeum
 				if (m_isTwoColumn || m_isPageable)
 					value /= m_pageSize.Height;
 				
+				if (value > m_scrollBar.Maximum - m_scrollBar.LargeChange + 1)
+					value = m_scrollBar.Maximum - m_scrollBar.LargeChange + 1;
+				if (value < 0)
+					value = 0;
+
 				if (m_scrollBar.Value != value)
 					m_scrollBar.Value = value;
 			}

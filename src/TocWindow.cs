@@ -200,7 +200,10 @@ namespace Athenaeum
 					else
 						titleText = string.Format("Section {0}", path);
 					
-					titleParagraph.Childs.Add(new TextElement(titleText));
+					LinkElement titleLink = new LinkElement();
+					titleLink.LinkReference = block.Id.ToString();
+					titleLink.Childs.Add(new TextElement(titleText));
+					titleParagraph.Childs.Add(titleLink);
 					
 					title.Childs.Add(titleParagraph);
 					result.Childs.Add(title);

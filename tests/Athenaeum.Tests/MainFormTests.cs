@@ -17,6 +17,12 @@ namespace Athenaeum.Tests
 	/// </summary>
 	public class MainFormTests
 	{
+		public MainFormTests()
+		{
+			// A new application-data folder for each test
+			TestBooks.LongBook();
+		}
+
 		private static MainForm Start(string fileName)
 		{
 			MainForm form = new MainForm();

@@ -111,7 +111,7 @@ namespace Athenaeum
 					m_isTwoColumn = value;
 					UpdatePageSize();
 
-					Format();
+					Format(m_firstPointer);
 					Invalidate();
 				}
 			}
@@ -127,7 +127,7 @@ namespace Athenaeum
 					m_isPageable = value;
 					UpdatePageSize();
 
-					Format();
+					Format(m_firstPointer);
 					Invalidate();
 				}
 			}
@@ -332,7 +332,7 @@ namespace Athenaeum
 					if (jumpTop >= 0)
 						newValue = jumpTop / m_pageSize.Height;
 
-					m_scrollBar.Maximum = totalPages;
+					m_scrollBar.Maximum = totalPages - 1;
 					m_scrollBar.SmallChange = 1;
 					m_scrollBar.LargeChange = m_pagesCount;
 				}

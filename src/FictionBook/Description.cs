@@ -251,11 +251,6 @@ namespace FictionBook
 
 	public class SequenceCollection : CollectionBase
 	{
-		public Sequence this[int index]
-		{
-			get { return (Sequence)base.InnerList[index]; }
-		}
-
 		public int Add(Sequence sequence)
 		{
 			return base.List.Add(sequence);

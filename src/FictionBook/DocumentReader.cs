@@ -81,6 +81,7 @@ namespace FictionBook
 					return new TitleElement();
 				case "p":
 				case "text-author":
+				case "date":
 					return new ParagraphElement();
 				case "subtitle":
 					return new SubtitleElement();
@@ -110,7 +111,6 @@ namespace FictionBook
 							link.LinkReference = attribute.Value;
 					return link;
 				case "image":
-				case "binary":
 					return null;
 				default:
 					return new Element();

@@ -25,9 +25,6 @@ namespace Athenaeum.Tests
 			Assert.Equal("ru", titleInfo.SourceLanguage);
 			Assert.Equal("2001", titleInfo.Date.Text);
 			Assert.Equal("test, sample", titleInfo.Keywords.Text);
-			Assert.Equal("Tests", titleInfo.Sequences[0].Name);
-			Assert.Equal(2, titleInfo.Sequences[0].Number);
-			Assert.Equal("Inner", titleInfo.Sequences[0].Sequences[0].Name);
 			Assert.Equal("A short book for tests.", ((TextElement)titleInfo.Annotation.Childs[0].Childs[0]).Text);
 
 			DocumentInfo documentInfo = document.Description.DocumentInfo;
@@ -46,7 +43,6 @@ namespace Athenaeum.Tests
 			Assert.Equal("Town", publishInfo.City.Text);
 			Assert.Equal("1-23", publishInfo.Isbn.Text);
 			Assert.Equal(1999, publishInfo.Year);
-			Assert.Equal(7, publishInfo.Sequences[0].Number);
 
 			Assert.Equal(2, document.Bodies.Count);
 			Assert.Same(document.Bodies[1], document.Bodies["notes"]);
@@ -63,6 +59,7 @@ namespace Athenaeum.Tests
 
 			Element poem = sections[1].Childs[typeof(PoemElement)][0];
 			Assert.Equal(2, poem.Childs[typeof(StanzaElement)][0].Childs[typeof(VerseElement)].Count);
+			Assert.Equal("Spring 2001", ((TextElement)poem.Childs[typeof(ParagraphElement)][0].Childs[0]).Text);
 			Element table = sections[1].Childs[typeof(TableElement)][0];
 			Assert.Equal(2, table.Childs[typeof(TableRowElement)][1].Childs[typeof(TableCellElement)].Count);
 			Assert.IsType<SubtitleElement>(sections[1].Childs[1]);

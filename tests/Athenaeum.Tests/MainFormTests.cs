@@ -78,12 +78,22 @@ namespace Athenaeum.Tests
 				StatusBarPanel pageNumber = TestBooks.Field<StatusBarPanel>(form, "sbpPageNumber");
 
 				TestBooks.Call(pane, "ProcessDialogKey", Keys.PageDown);
+				TestBooks.Call(pane, "ProcessDialogKey", Keys.PageDown);
 				Assert.True(pane.ViewTop > 0);
 				Assert.Matches(@"^[1-9]\d*%$", pageNumber.Text);
 
+				// The page that holds the place is shown
+				Paint(pane);
+				Pointer place = pane.FirstPointer;
 				TestBooks.Call(form, "miViewPageable_Click", form, EventArgs.Empty);
 				Assert.True(pane.IsPageable);
 				Assert.Matches(@"^Page \d+ of \d+$", pageNumber.Text);
+				Assert.Equal(place.ResolvePointerTop(pane.Formatter) / pane.Formatter.PageSize.Height, pane.ViewTop / pane.Formatter.PageSize.Height);
+
+				// PageDown on the last page stays there
+				pane.ViewTop = Int32.MaxValue;
+				TestBooks.Call(pane, "ProcessDialogKey", Keys.PageDown);
+				Assert.Matches(@"^Page (\d+) of \1$", pageNumber.Text);
 
 				TestBooks.Call(form, "miViewTwoColumns_Click", form, EventArgs.Empty);
 				MenuItem pageable = TestBooks.Field<MenuItem>(form, "miViewPageable");
@@ -218,6 +228,7 @@ namespace Athenaeum.Tests
 					Style normal = (Style)TestBooks.Field<PropertyGrid>(editor, "propertyGrid").SelectedObject;
 					Assert.Equal("Normal", normal.Name);
 					normal.FontSize = new Measure(18, true);
+					normal.Alignment = HAlignment.Inherit;
 					TestBooks.Field<Button>(editor, button).PerformClick();
 					editor.Close();
 				}
@@ -227,7 +238,10 @@ namespace Athenaeum.Tests
 
 				Formatter formatter = Pane(form).Formatter;
 				Element paragraph = formatter.Document.Bodies[0].Childs[typeof(SectionElement)][0].Childs[typeof(ParagraphElement)][0];
-				Assert.Equal(18, formatter.FindBlockForElement(paragraph).PaintObject.Font.SizeInPoints);
+				ParagraphBlock block = (ParagraphBlock)formatter.FindBlockForElement(paragraph);
+				Assert.Equal(18, block.PaintObject.Font.SizeInPoints);
+				// Lines of a paragraph whose alignment is inherited come out one below the other
+				Assert.True(block.Lines[1].Y >= block.Lines[0].Y + block.Lines[0].Height && block.Lines[0].Height > 0);
 				Assert.True(File.Exists(Path.Combine(Environment.GetEnvironmentVariable("XDG_CONFIG_HOME"), Path.Combine("Athenaeum", "Styles.xml"))));
 			}
 		}

@@ -121,14 +121,6 @@ namespace Athenaeum.Formatting
 				if (block.Bounds.IntersectsWith(context.ViewBounds))
 					block.Paint(context);
 		}
-
-		public override void Offset(int dx, int dy)
-		{
-			base.Offset(dx, dy);
-
-			foreach (Block block in m_childs)
-				block.Offset(dx, dy);
-		}
 	}
 
 	public class BlockCollection : CollectionBase

@@ -214,7 +214,12 @@ namespace Athenaeum.Formatting
 
 		public void UpdateStyles()
 		{
+			// The bottom of the stack: what Normal leaves to inherit
+			Style bottom = new Style(String.Empty);
+			bottom.Alignment = HAlignment.Left;
+
 			m_styles.Clear();
+			m_styles.Push(bottom);
 			PushStyle("Normal");
 
 			if (m_rootBlock != null)
@@ -227,7 +232,7 @@ namespace Athenaeum.Formatting
 		/// </summary>
 		public void PushStyle(Style style)
 		{
-			Style parent = (m_styles.Count > 0) ? (Style)m_styles.Peek() : new Style(String.Empty);
+			Style parent = (Style)m_styles.Peek();
 			Style resolved = new Style(style.Name);
 
 			resolved.Update(parent);

@@ -87,6 +87,8 @@ namespace Athenaeum
 		{
 			if (disposing && m_backBrush != null)
 				m_backBrush.Dispose();
+			if (disposing && m_formatter != null)
+				m_formatter.Dispose();
 			
 			base.Dispose (disposing);
 		}
@@ -185,7 +187,7 @@ namespace Athenaeum
 
 		private void UpdatePositionInfo()
 		{
-			if (m_formatter.RootBlock != null)
+			if (m_formatter != null && m_formatter.RootBlock != null)
 			{
 				if (m_isTwoColumn || m_isPageable)
 				{

@@ -178,6 +178,9 @@ namespace Athenaeum
 								hasParagraph = true;
 							}
 						}
+						// Nor can empty lines end the title: drop those after the last paragraph
+						while (newTitle.Childs.Count > 0 && newTitle.Childs[newTitle.Childs.Count - 1] is EmptyLineElement)
+							newTitle.Childs.RemoveAt(newTitle.Childs.Count - 1);
 
 						// No paragraph - no title
 						if (hasParagraph)
@@ -187,27 +190,27 @@ namespace Athenaeum
 						}
 					}
 				}
+			}
 
-				if (!hasTitle)
-				{
-					TitleElement title = new TitleElement();
-					
-					ParagraphElement titleParagraph = new ParagraphElement();
-					
-					string titleText;
-					if (element is Body)
-						titleText = m_bodyFormatter.Document.Description.TitleInfo.Title.Text;
-					else
-						titleText = string.Format("Section {0}", path);
-					
-					LinkElement titleLink = new LinkElement();
-					titleLink.LinkReference = block.Id.ToString();
-					titleLink.Childs.Add(new TextElement(titleText));
-					titleParagraph.Childs.Add(titleLink);
-					
-					title.Childs.Add(titleParagraph);
-					result.Childs.Add(title);
-				}
+			if (!hasTitle)
+			{
+				TitleElement title = new TitleElement();
+				
+				ParagraphElement titleParagraph = new ParagraphElement();
+				
+				string titleText;
+				if (element is Body)
+					titleText = m_bodyFormatter.Document.Description.TitleInfo.Title.Text;
+				else
+					titleText = string.Format("Section {0}", path);
+				
+				LinkElement titleLink = new LinkElement();
+				titleLink.LinkReference = block.Id.ToString();
+				titleLink.Childs.Add(new TextElement(titleText));
+				titleParagraph.Childs.Add(titleLink);
+				
+				title.Childs.Add(titleParagraph);
+				result.Childs.Add(title);
 			}
 			
 			result.Id = block.Id.ToString();

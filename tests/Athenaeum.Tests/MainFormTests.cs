@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.ComponentModel;
 using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
@@ -100,6 +101,11 @@ namespace Athenaeum.Tests
 				Assert.True(pane.IsTwoColumn);
 				Assert.True(pageable.Checked);
 				Assert.False(pageable.Enabled);
+
+				// With no formatter the keys still move the bar, and no place is shown
+				pane.SetFormatter(null, null);
+				TestBooks.Call(pane, "ProcessDialogKey", Keys.Up);
+				Assert.Equal("", pageNumber.Text);
 			}
 		}
 
@@ -123,8 +129,17 @@ namespace Athenaeum.Tests
 				form.Close();
 			}
 
+			// Closed while minimized, the window keeps its place, size and state
+			using (MainForm form = new MainForm())
+			{
+				TestBooks.Call(form, "OnLoad", EventArgs.Empty);
+				form.WindowState = FormWindowState.Minimized;
+				TestBooks.Call(form, "OnClosing", new CancelEventArgs());
+			}
+
 			using (MainForm form = Start(null))
 			{
+				Assert.Equal(FormWindowState.Normal, TestBooks.Field<Settings>(form, "m_settings").Window.State);
 				Assert.Equal(new Size(600, 450), form.ClientSize);
 				Assert.True(TestBooks.Field<MenuItem>(form, "miViewPageable").Checked);
 				Assert.True(Pane(form).IsPageable);
@@ -155,7 +170,8 @@ namespace Athenaeum.Tests
 					if (!sections.Contains(id))
 						sections.Add(id);
 				}
-				Assert.Equal(new object[] { "s1", "s1-1", "s1-2", "s2" }, sections.ToArray());
+				// The body, with no id, comes first
+				Assert.Equal(new object[] { null, "s1", "s1-1", "s1-2", "s2" }, sections.ToArray());
 
 				Block chapterTwo = formatter.FindBlockForElement(formatter.Document.Bodies[0].Childs[typeof(SectionElement)][1]);
 				TestBooks.Call(toc, "ReadingPane_LinkClicked", toc, new ReadingPaneLinkClickedEventArgs(chapterTwo.Id.ToString()));

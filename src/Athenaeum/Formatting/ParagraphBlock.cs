@@ -166,8 +166,10 @@ namespace Athenaeum.Formatting
 							);
 					}
 
-					foreach (TextLineItem item in line.Items)
+					for (int i = 0; i < line.Count; i++)
 					{
+						TextLineItem item = line.Items[i];
+
 						if (context.FirstPointer == null)
 						{
 							context.FirstPointer = new ParagraphPointer(Id, item.Index);

@@ -27,6 +27,7 @@ namespace Athenaeum.Styles
 			{
 				faces.Add(family.Name);
 			}
+			fonts.Dispose();
 
 			return new StandardValuesCollection(faces);
 		}

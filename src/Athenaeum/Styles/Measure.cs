@@ -344,6 +344,7 @@ namespace Athenaeum.Styles
 					edSvc.DropDownControl(editor);
 
 					value = editor.Value;
+					editor.Dispose();
 				}
 			}
 

@@ -569,9 +569,13 @@ namespace Athenaeum
 		}
 		private void SaveSettings()
 		{
-			m_settings.Window.Location = Location;
-			m_settings.Window.Size = ClientSize;
-			m_settings.Window.State = WindowState;
+			// A minimized window saves no place, size or state: the ones read at start stay
+			if (WindowState != FormWindowState.Minimized)
+			{
+				m_settings.Window.Location = Location;
+				m_settings.Window.Size = ClientSize;
+				m_settings.Window.State = WindowState;
+			}
 			m_settings.ReadingPane.IsTwoColumn = m_readingPane.IsTwoColumn;
 			m_settings.ReadingPane.IsPageable = m_readingPane.IsPageable;
 			Athenaeum.Settings.Save(m_settings, GetSettingsPath());
@@ -724,6 +728,7 @@ namespace Athenaeum
 			{
 				DescriptionViewer viewer = new DescriptionViewer(m_document, this);
 				viewer.ShowDialog(this);
+				viewer.Dispose();
 			}
 		}
 

@@ -700,7 +700,11 @@ namespace Athenaeum
 		private void FillTitleInfo()
 		{
 			FictionBook.TitleInfo titleInfo = m_document.Description.TitleInfo;
-			if (titleInfo == null) return;
+			if (titleInfo == null)
+			{
+				tabControl.TabPages.Remove(tpAnnotation);
+				return;
+			}
 
 			if (titleInfo.Title != null)
 				txtBookTitle.Text = titleInfo.Title.Text;
@@ -746,7 +750,11 @@ namespace Athenaeum
 		private void FillDocumentInfo()
 		{
 			FictionBook.DocumentInfo documentInfo = m_document.Description.DocumentInfo;
-			if (documentInfo == null) return;
+			if (documentInfo == null)
+			{
+				tabControl.TabPages.Remove(tpHistory);
+				return;
+			}
 
 			if (documentInfo.Id != null)
 				txtDocumentId.Text = documentInfo.Id;

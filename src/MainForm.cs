@@ -35,7 +35,7 @@ namespace Athenaeum
 		private System.Windows.Forms.MenuItem miViewTwoColumns;
 		private System.Windows.Forms.MenuItem miViewSep0;
 		private System.Windows.Forms.MenuItem miViewBookInformation;
-		private System.Windows.Forms.MenuItem miViewTableOfContnts;
+		private System.Windows.Forms.MenuItem miViewTableOfContents;
 		private System.Windows.Forms.MenuItem miHelpAbout;
 		private System.Windows.Forms.MenuItem miFilePreferencesStyles;
 		private System.Windows.Forms.StatusBar statusBar;
@@ -133,7 +133,7 @@ namespace Athenaeum
 			this.miViewTwoColumns = new System.Windows.Forms.MenuItem();
 			this.miViewSep0 = new System.Windows.Forms.MenuItem();
 			this.miViewBookInformation = new System.Windows.Forms.MenuItem();
-			this.miViewTableOfContnts = new System.Windows.Forms.MenuItem();
+			this.miViewTableOfContents = new System.Windows.Forms.MenuItem();
 			this.miHelpAbout = new System.Windows.Forms.MenuItem();
 			this.miFilePreferencesStyles = new System.Windows.Forms.MenuItem();
 			this.statusBar = new System.Windows.Forms.StatusBar();
@@ -187,7 +187,7 @@ namespace Athenaeum
 																				   this.miViewTwoColumns,
 																				   this.miViewSep0,
 																				   this.miViewBookInformation,
-																				   this.miViewTableOfContnts});
+																				   this.miViewTableOfContents});
 			this.miView.Text = "&View";
 			// 
 			// miHelp
@@ -264,12 +264,12 @@ namespace Athenaeum
 			this.miViewBookInformation.Text = "Book &Information...";
 			this.miViewBookInformation.Click += new System.EventHandler(this.miViewBookInformation_Click);
 			// 
-			// miViewTableOfContnts
+			// miViewTableOfContents
 			// 
-			this.miViewTableOfContnts.Enabled = false;
-			this.miViewTableOfContnts.Index = 4;
-			this.miViewTableOfContnts.Text = "&Table of Contents";
-			this.miViewTableOfContnts.Click += new System.EventHandler(this.miViewTableOfContnts_Click);
+			this.miViewTableOfContents.Enabled = false;
+			this.miViewTableOfContents.Index = 4;
+			this.miViewTableOfContents.Text = "&Table of Contents";
+			this.miViewTableOfContents.Click += new System.EventHandler(this.miViewTableOfContents_Click);
 			// 
 			// miHelpAbout
 			// 
@@ -447,7 +447,7 @@ namespace Athenaeum
 				m_document.Description.TitleInfo.Title.Text);
 
 			miViewBookInformation.Enabled = true;
-			miViewTableOfContnts.Enabled = true;
+			miViewTableOfContents.Enabled = true;
 			return true;
 		}
 		private void CloseFile()
@@ -467,7 +467,7 @@ namespace Athenaeum
 			}
 
 			miViewBookInformation.Enabled = false;
-			miViewTableOfContnts.Enabled = false;
+			miViewTableOfContents.Enabled = false;
 			m_document = null;
 			m_fileName = null;
 		}
@@ -732,7 +732,7 @@ namespace Athenaeum
 			}
 		}
 
-		private void miViewTableOfContnts_Click(object sender, EventArgs e)
+		private void miViewTableOfContents_Click(object sender, EventArgs e)
 		{
 			if (m_document == null)
 				return;

@@ -94,7 +94,7 @@ namespace Athenaeum
 
 		#endregion
 
-		#region IHost Members
+		#region IReadingPaneHost Members
 
 		public IStylesheetHolder StylesheetHolder
 		{

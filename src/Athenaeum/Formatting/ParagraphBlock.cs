@@ -84,7 +84,7 @@ namespace Athenaeum.Formatting
 
 			int x = leftLineIndent + firstLineIndent;
 			int y = top;
-			int width2 = lineWidth - firstLineIndent;
+			int remainingWidth = lineWidth - firstLineIndent;
 
 			for (int i = 0; i < count; i++)
 			{
@@ -94,7 +94,7 @@ namespace Athenaeum.Formatting
 				{
 					TextLineWord word = (TextLineWord)item;
 
-					if (word.Width > width2)
+					if (word.Width > remainingWidth)
 					{
 						lineHeight = Math.Max(lineHeight, word.Height);
 
@@ -111,7 +111,7 @@ namespace Athenaeum.Formatting
 						isFirstLine = false;
 
 						x = leftLineIndent;
-						width2 = lineWidth;
+						remainingWidth = lineWidth;
 						y += line.Height;
 						lineHeight = 0;
 
@@ -128,7 +128,7 @@ namespace Athenaeum.Formatting
 					line.AddItem(word);
 					
 					x += word.Width;
-					width2 -= word.Width;
+					remainingWidth -= word.Width;
 					lineHeight = Math.Max(lineHeight, word.Height);
 				}
 			}

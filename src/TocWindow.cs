@@ -117,7 +117,7 @@ namespace Athenaeum
 
 		private Element BuildToc(Document document)
 		{
-			Body topLevelBody = document.Bodies[0] as Body;
+			Body topLevelBody = document.Bodies[0];
 			return BuildToc(topLevelBody, "");
 		}
 		

@@ -14,7 +14,7 @@ using Xunit;
 namespace Athenaeum.Tests
 {
 	/// <summary>
-	/// The jobs, run through MainForm and the dialogs as the program joins them.
+	/// What the reader does, run through MainForm and the dialogs as the program joins them.
 	/// </summary>
 	public class MainFormTests
 	{

@@ -118,8 +118,6 @@ namespace Athenaeum.Formatting
 				return 0;
 			}
 
-			Style style = Formatter.GetCurrentStyle();
-
 			int y = top;
 			int x = left;
 			int dw = width / count;

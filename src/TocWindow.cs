@@ -154,9 +154,9 @@ namespace Athenaeum
 							// Empty lines
 							if (sourceChild is EmptyLineElement)
 							{
-								if (!hasParagraph || i == sourceTitle.Childs.Count - 1)
+								if (!hasParagraph)
 								{
-									// Line could not appear at the beginning or the end
+									// Line could not appear at the beginning
 									continue;
 								}
 								
